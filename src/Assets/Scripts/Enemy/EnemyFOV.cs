@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EnemyFOV : FOV
+{
+    private void Start()
+    {
+        StartCoroutine(FindTargetsWithDelay());
+    }
+}

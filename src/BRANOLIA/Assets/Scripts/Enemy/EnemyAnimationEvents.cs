@@ -1,0 +1,44 @@
+using UnityEngine;
+
+public class EnemyAnimationEvents : MonoBehaviour
+{
+    private EnemyWeapon _enemyWeapon;
+    private EnemyRagdoll _enemyRagdoll;
+    private EnemyMovement _enemyMovement;
+    private EnemyAttack _enemyAttack;
+    
+    private Animator _anim;
+
+    private void Awake()
+    {
+        _enemyRagdoll = GetComponentInParent<EnemyRagdoll>();
+        _enemyMovement = GetComponentInParent<EnemyMovement>();
+        _enemyAttack = GetComponentInParent<EnemyAttack>();
+        _anim = GetComponent<Animator>();
+    }
+    
+    private void GetUpAnimationFinished()
+    {
+        _enemyMovement.TransitionToState(EnemyMovement.EnemyState.Idle);
+    }
+
+    private void AttackAnimationComplete()
+    {
+        _enemyMovement.TransitionToState(EnemyMovement.EnemyState.WaitAfterAttack);
+    }
+
+    public void DisableWeaponCollider()
+    {
+        _enemyAttack.DisableWeaponCollider();
+    }
+
+    public void EnableWeaponCollider()
+    {
+        _enemyAttack.EnableWeaponCollider();
+    }
+
+    private void PlayFootstepSound()
+    {
+        AudioManager.Instance.PlayOneShot(FMODEvents.Instance.enemyFootsteps, transform.position);
+    }
+}
