@@ -12,7 +12,6 @@ public class CameraDungeonTests : SceneTest
         GameObject localPlayer = Scene.Player(new Vector3(0, 0, 0), true);
         GameObject otherPlayer = Scene.Player(new Vector3(10, 0, 0), false);
         CameraMovement otherCamera = otherPlayer.GetComponentInChildren<CameraMovement>();
-        Engine.Set(otherCamera, ("canRotate", false), ("canZoom", false));
         Transform rig = localPlayer.GetComponentInChildren<CameraMovement>().transform;
         Transform orientation = Array.Find(localPlayer.GetComponentsInChildren<Transform>(), part => part.gameObject.name == "Orientation");
         Engine.Frame(0.1f);

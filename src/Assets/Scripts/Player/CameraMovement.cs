@@ -32,6 +32,8 @@ public class CameraMovement : NetworkBehaviour
 
     private void Update()
     {
+        if (!isLocalPlayer) return;
+
         if (canZoom)
         {
             HandleCameraZoom();
