@@ -64,9 +64,9 @@ public class CameraMovement : NetworkBehaviour
 
     private void HandleCameraZoom()
     {
-        if (_componentBase is CinemachineFramingTransposer)
+        if (_componentBase is CinemachineFramingTransposer framingTransposer)
         {
-            (_componentBase as CinemachineFramingTransposer).m_CameraDistance += Input.GetAxis("Mouse ScrollWheel") * -zoomSpeed;
+            framingTransposer.m_CameraDistance += Input.GetAxis("Mouse ScrollWheel") * -zoomSpeed;
         } 
         
     }
