@@ -21,11 +21,11 @@ public class DungeonHandler : MonoBehaviour
         }
     }
 
-    public void HideAllButCurrentRooms(List<RoomHandler> roomsToHide)
+    public void HideAllButCurrentRooms(List<RoomHandler> currentRooms)
     {
         foreach (RoomHandler roomToHide in rooms)
         {
-            if (!roomsToHide.Contains(roomToHide))
+            if (!currentRooms.Contains(roomToHide))
             {
                 roomToHide.HideRoom();
             }
